@@ -1,0 +1,59 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Benchmarks
+{
+  internal class MandelbrotDouble : KernelBase
+	{
+
+		protected ValueType State;
+
+		protected static double EscapeLimit = 4.0;
+
+		public MandelbrotDouble(ValueType state)
+		{
+			this.State = state;
+		}
+
+		[return: MarshalAs (UnmanagedType.U1)]
+		public virtual bool Render()
+		{
+			ValueType state = this.State;
+			double rowValue = ((FractalDoubleState)state).x;
+			for (int row = ((FractalDoubleState)state).g; row >= 0; row -= ((FractalDoubleState)state).c)
+			{
+				double columnValue = ((FractalDoubleState)state).a;
+				for (int column = ((FractalDoubleState)state).u; column >= 0; column--)
+				{
+					double re = rowValue;
+					double im = columnValue;
+					int iterations = 0;
+					do
+					{
+						// The cross term must use re and im before they are squared.
+						double cross = im * re;
+						re *= re;
+						im *= im;
+						// A squared magnitude above 4 means |z| > 2. The iteration count passed on
+						// stays within 0 to 255.
+						if (im + re > MandelbrotDouble.EscapeLimit)
+						{
+							break;
+						}
+						// Real part of z*z + c is re*re - im*im, and the imaginary part is
+						// 2*re*im.
+						re = re - im + rowValue;
+						im = cross + cross + columnValue;
+						iterations++;
+					}
+					while (iterations < 255);
+					((FractalDoubleState)this.State).l.xx(row, column, iterations);
+					columnValue = ((FractalDoubleState)this.State).h + columnValue;
+				}
+				state = this.State;
+				rowValue += ((FractalDoubleState)state).k;
+			}
+			return true;
+		}
+	}
+}

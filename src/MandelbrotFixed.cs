@@ -1,0 +1,71 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Benchmarks
+{
+  internal class MandelbrotFixed : KernelBase
+	{
+
+		protected ValueType State;
+
+		/// <summary>
+		/// Q12 fixed point: 1.0 is 4096, so EscapeLimit 16384 corresponds to 4.0.
+		/// </summary>
+		protected static int FractionBits = 12;
+
+		protected static int FixedOne = 4096;
+
+		protected static int EscapeLimit = MandelbrotFixed.FixedOne * 4;
+
+		private static int ToFixedPoint(float f)
+		{
+			// Adds 0.5, then truncates toward zero. For example, 0.0003 gives 1 but -0.0003 gives
+			// 0.
+			return (int)((double)((float)MandelbrotFixed.FixedOne) * (double)f + 0.5);
+		}
+
+		public MandelbrotFixed(ValueType state)
+		{
+			this.State = state;
+		}
+
+		[return: MarshalAs (UnmanagedType.U1)]
+		public virtual bool Render()
+		{
+			ValueType state = this.State;
+			int rowValue = ((FractalFixedState)state).x;
+			for (int row = ((FractalFixedState)state).g; row >= 0; row -= ((FractalFixedState)state).c)
+			{
+				int columnValue = ((FractalFixedState)state).a;
+				for (int column = ((FractalFixedState)state).u; column >= 0; column--)
+				{
+					int re = rowValue;
+					int im = columnValue;
+					int iterations = 0;
+					do
+					{
+						// Shifting one bit less doubles the product, giving 2*re*im. This must be
+						// computed before re and im are squared.
+						int cross = im * re >> (MandelbrotFixed.FractionBits - 1);
+						// The int products overflow once a component exceeds 46340, about 11.3.
+						re = re * re >> MandelbrotFixed.FractionBits;
+						im = im * im >> MandelbrotFixed.FractionBits;
+						if (im + re > MandelbrotFixed.EscapeLimit)
+						{
+							break;
+						}
+						re += rowValue - im;
+						im = cross + columnValue;
+						iterations++;
+					}
+					while (iterations < 255);
+					((FractalFixedState)this.State).l.xx(row, column, iterations);
+					columnValue += ((FractalFixedState)this.State).h;
+				}
+				state = this.State;
+				rowValue += ((FractalFixedState)state).k;
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Benchmarks
+{
+  internal class MandelbrotSingle : KernelBase
+	{
+
+		protected ValueType State;
+
+		protected static float EscapeLimit = 4f;
+
+		public MandelbrotSingle(ValueType state)
+		{
+			this.State = state;
+		}
+
+		[return: MarshalAs (UnmanagedType.U1)]
+		public virtual bool Render()
+		{
+			ValueType state = this.State;
+			float rowValue = ((SingleParams)state).x;
+			for (int row = ((SingleParams)state).g; row >= 0; row -= ((SingleParams)state).c)
+			{
+				float columnValue = ((SingleParams)state).a;
+				for (int column = ((SingleParams)state).u; column >= 0; column--)
+				{
+					float re = rowValue;
+					float im = columnValue;
+					int iterations = 0;
+					do
+					{
+						// The cross term must use re and im before they are squared.
+						float cross = im * re;
+						re = re * re;
+						im = im * im;
+						// A squared magnitude above 4 means |z| > 2. The iteration count passed on
+						// stays within 0 to 255.
+						if (im + re > MandelbrotSingle.EscapeLimit)
+						{
+							break;
+						}
+						// Real part of z*z + c is re*re - im*im.
+						re = re - im + rowValue;
+						im = cross + cross + columnValue;
+						iterations++;
+					}
+					while (iterations < 255);
+					((SingleParams)this.State).l.xx(row, column, iterations);
+					columnValue += ((SingleParams)this.State).h;
+				}
+				state = this.State;
+				rowValue += ((SingleParams)state).k;
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Numerics;
+using System.Runtime.InteropServices;
+
+namespace Benchmarks
+{
+	class SingleVectorMandelbrot : KernelBase
+	{
+		protected static float EscapeRadius = 4.0f;
+		
+		
+		protected ValueType Data;
+		
+		
+		
+		public SingleVectorMandelbrot(ValueType a_d)
+		{
+			this.Data = a_d;
+		}
+		
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public virtual bool Render()
+		{
+			int row, column, q, lane, pixelColumn, iteration;
+			Vector<int> inside, counts;
+			Vector<float> rowStart, cRe, cIm, zRe, zIm, product, re2, im2, offsets;
+			ValueType parameters;
+			float[] fff;
+			double step;
+			Vector<float> radius = new Vector<float>(EscapeRadius);
+			Vector<float> rowStep = new Vector<float>(((SingleParams) (object) this.Data).k);
+			cRe = new Vector<float>(((SingleParams) (object) this.Data).x);
+			step = ((SingleParams) (object) this.Data).h;
+			
+			Vector<float> columnStep = new Vector<float>((float) (Vector<float>.Count * step));
+			
+			// Lane q starts q*h further along, so one vector covers Count adjacent pixels.
+			fff = new float[Vector<float>.Count];
+
+			for (q = 0; q < Vector<float>.Count; q++)
+			{
+				fff[q] = (float) (((SingleParams) (object) this.Data).h * ((float) q));
+			}
+			
+			offsets = new Vector<float>(fff);
+			parameters = this.Data;
+			row = ((SingleParams) (object) parameters).g;
+			while (row >= 0)
+			{
+				rowStart = new Vector<float>(((SingleParams) (object) parameters).a);
+				cIm = rowStart + offsets;
+				column = ((SingleParams) (object) this.Data).u;
+				while (column >= 0)
+				{
+					zRe = cRe;
+					zIm = cIm;
+					counts = Vector<int>.Zero;
+					iteration = 256;
+					do
+					{
+						// The product is taken before zRe and zIm are overwritten.
+						product = new Vector<float>(2.0f) * zRe * zIm;
+						re2 = zRe * zRe;
+						im2 = zIm * zIm;
+						inside = Vector.LessThanOrEqual(re2 + im2, radius);
+						zRe = re2 - im2 + cRe;
+						zIm = product + cIm;
+						iteration--;
+						// True lanes hold -1, so subtracting the mask counts one iteration for
+						// each lane still inside.
+						counts = counts - inside;
+						// Leaves the loop early once every lane has escaped. The loop runs at most
+						// 256 iterations.
+						if (Vector.EqualsAll(inside, Vector<int>.Zero))
+						{
+							break;
+						}
+					} while (iteration > 0);
+
+					// Clamped to 255 so the count fits a byte pixel.
+					counts = Vector.Min(counts, new Vector<int>(255));
+					pixelColumn = column;
+					for (lane = 0; lane < Vector<float>.Count; lane++)
+					{
+						((SingleParams) (object) this.Data).l.SetPixel(row, pixelColumn, counts[lane]);
+						// Lane values are stored in descending columns, starting from the current
+						// column.
+						pixelColumn--;
+					}
+
+					cIm = cIm + columnStep;
+					column = column - Vector<float>.Count;
+				}
+				cRe = cRe + rowStep;
+				parameters = this.Data;
+				row = row - ((SingleParams) (object) parameters).c;
+			}
+
+			return true;
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public static bool IsSingleVectorSupported()
+		{
+			return (bool) (Vector.IsHardwareAccelerated && Vector<float>.Count > 1);
+		}
+	}
+}

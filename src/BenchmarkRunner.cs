@@ -181,7 +181,7 @@ namespace Benchmarks
 			bool isOk;
 			int actualRunsOnAllThreads;
 			
-			ThreadWorker[] tasks;
+			BenchmarkRunner2[] tasks;
 			
 			this.TimerFrequency = Stopwatch.Frequency;
 			actualRunsOnAllThreads = 0;
@@ -195,7 +195,7 @@ namespace Benchmarks
 			exit = new ManualResetEvent(false);
 			enter = m_startEvent;
 			waitHandles = events1;
-			tasks = new ThreadWorker[size];
+			tasks = new BenchmarkRunner2[size];
 			threads = new Thread[size];
 			// Saved so the runner thread's priority can be restored after the passes.
 			ThreadPriority priority = Thread.CurrentThread.Priority;
@@ -209,21 +209,23 @@ namespace Benchmarks
 
 			for (i = 0; i < this.ThreadCount; i++)
 			{
-				ThreadWorker task = new ThreadWorker();
+				BenchmarkRunner2 task = new BenchmarkRunner2();
 				EventWaitHandle item = new AutoResetEvent(false);
 
 				tasks[i] = task;
 				waitHandles[i] = item;
-				task.f = i;
-				task.g = 3;
-				task.m = numRuns;
-				task.b = this.Workers[i];
-				task.a = m_startEvent;
-				task.d = exit;
-				task.c = item;
-				task.e = true;
-				task.n = true;
-				ThreadStart start = new ThreadStart(task.h);
+				task.ThreadIndex = i;
+				task.Iterations = 3;
+				task.Rounds = numRuns;
+				task.Benchmark = this.Workers[i];
+				task.StartSignal = m_startEvent;
+				task.ResumeSignal = exit;
+				task.ReadySignal = item;
+				task.Enabled = true;
+				task.Succeeded = true;
+				// Without calibration every pass runs these repeats.
+				actualRunsOnAllThreads += task.Iterations;
+				ThreadStart start = new ThreadStart(task.RunWorker);
 				threads[i] = new Thread(start);
 				y = this.Priority;
 				if ((0 != y))
@@ -263,14 +265,14 @@ namespace Benchmarks
 							{
 								if ((((long) 0L) != timestamp))
 								{
-									double quant = (((((double) timestamp) / ((double) this.TimerFrequency)) / ((double) tasks[y2].g)));
+									double quant = (((((double) timestamp) / ((double) this.TimerFrequency)) / ((double) tasks[y2].Iterations)));
 									num2 = (int) (TargetSeconds / quant);
 									// At least one repeat is kept even when a single repeat
 									// already exceeds TargetSeconds.
 									num3 = ((1 <= num2) ? num2 : 1);
-									tasks[y2].g = num3;
+									tasks[y2].Iterations = num3;
 								}
-								actualRunsOnAllThreads += tasks[y2].g;
+								actualRunsOnAllThreads += tasks[y2].Iterations;
 								y2++;
 							}
 							while (y2 < this.ThreadCount);
@@ -342,7 +344,7 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.I1)]
 		public bool RunKernelU()
 		{
-			return UnrolledKernel.aa(this);
+			return Dhrystone.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -354,19 +356,19 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.I1)]
 		public bool RunKernelC()
 		{
-			return ClassicKernel.aa(this);
+			return WhetstoneSingle.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
 		public bool RunKernelX()
 		{
-			return ExtendedKernel.aa(this);
+			return ValueHolder.aa(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
 		public bool RunKernelD()
 		{
-			return DoubleKernel.aa(this);
+			return WhetstoneDouble.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -388,7 +390,7 @@ namespace Benchmarks
 			// of more than one lane.
 			if (SingleVectorMandelbrot.IsSingleVectorSupported())
 				return SingleVectorMandelbrot.aa(this);
-			return ScalarSingleKernel.aa(this);
+			return MandelbrotSingle.aa(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -397,13 +399,33 @@ namespace Benchmarks
 			// Falls back to the scalar kernel when double vectors are not hardware accelerated.
 			if (DoubleVectorKernel.IsDoubleVectorSupported())
 				return DoubleVectorKernel.aa(this);
-			return ScalarDoubleKernel.aa(this);
+			return MandelbrotDouble.aa(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
 		public bool RunInt64ScalarKernel()
 		{
-			return ScalarInt64Kernel.aa(this);
+			return FixedPointMandelbrot.aa(this);
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public bool RunInt32VectorKernel()
+		{
+			// Falls back to the scalar fixed-point kernel when int vectors are not hardware
+			// accelerated.
+			if (Int32VectorKernel.IsIntVectorSupported())
+				return Int32VectorKernel.aa(this);
+			return MandelbrotFixed.aa(this);
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public bool RunInt64VectorKernel()
+		{
+			// Falls back to the scalar fixed-point kernel when long vectors are not hardware
+			// accelerated.
+			if (Int64VectorKernel.IsLongVectorSupported())
+				return Int64VectorKernel.aa(this);
+			return FixedPointMandelbrot.aa(this);
 		}
 	}
 }

@@ -99,6 +99,82 @@ namespace Benchmarks
 			return result;
 		}
 
+		/// <summary>
+		/// m_lNoRuns passes of Dhrystone 2.1's main loop. Enumeration values are Ident_1..Ident_5
+		/// = 3, 71, 139, 211, 281. True when the globals end as Dhrystone documents them.
+		/// </summary>
+		[return: MarshalAs (UnmanagedType.U1)]
+		public override bool Run()
+		{
+			Dhrystone.RecordType record = (Dhrystone.RecordType)this.m_Ptr_Glob;
+			record.PtrComp = this.m_Next_Ptr_Glob;
+			record.Discr = 3;
+			record.EnumComp = 139;
+			record.IntComp = 40;
+			record.StrComp = "DHRYSTONE PROGRAM, SOME STRING";
+			this.m_Ptr_Glob = record;
+			string str1Loc = "DHRYSTONE PROGRAM, 1'ST STRING";
+			this.m_Arr_2_Glob[8, 7] = 10;
+			for (int runIndex = 1; runIndex <= this.m_lNoRuns; runIndex++)
+			{
+				this.Proc_5();
+				this.Proc_4();
+				int int1Loc = 2;
+				int int2Loc = 3;
+				int int3Loc = 0;
+				string str2Loc = "DHRYSTONE PROGRAM, 2'ND STRING";
+				int enumLoc = 71;
+				this.m_Bool_Glob = !this.Func_2(str1Loc, str2Loc);
+				while (int1Loc < int2Loc)
+				{
+					int3Loc = this.Proc_7(int1Loc, int2Loc);
+					int1Loc++;
+				}
+				this.Proc_8(this.m_Arr_1_Glob, this.m_Arr_2_Glob, int1Loc, int3Loc);
+				this.Proc_1();
+				for (char chIndex = 'A'; chIndex <= this.m_Ch_2_Glob; chIndex++)
+				{
+					if (enumLoc == this.Func_1(chIndex, 'C'))
+					{
+						enumLoc = this.Proc_6(3, enumLoc);
+						str2Loc = "DHRYSTONE PROGRAM, 3'RD STRING";
+						int2Loc = runIndex;
+						this.m_Int_Glob = runIndex;
+					}
+				}
+				int2Loc = int2Loc * int1Loc;
+				int1Loc = int2Loc / int3Loc;
+				int2Loc = 7 * (int2Loc - int3Loc) - int1Loc;
+				int1Loc = this.Proc_2(int1Loc);
+			}
+			return 5 == this.m_Int_Glob && this.m_Bool_Glob && 'A' == this.m_Ch_1_Glob && 'B' == this.m_Ch_2_Glob;
+		}
+
+		private void Proc_1()
+		{
+			// A boxed record can't be changed in place: it is unboxed, changed and boxed back.
+			// Next_Record starts as a copy of Ptr_Glob.
+			Dhrystone.RecordType ptrVal = (Dhrystone.RecordType)this.m_Ptr_Glob;
+			Dhrystone.RecordType nextRecord = ptrVal;
+			ptrVal.IntComp = 5;
+			nextRecord.IntComp = ptrVal.IntComp;
+			nextRecord.PtrComp = ptrVal.PtrComp;
+			this.m_Ptr_Glob = ptrVal;
+			nextRecord.PtrComp = this.Proc_3();
+			if (3 == nextRecord.Discr)
+			{
+				nextRecord.IntComp = 6;
+				nextRecord.EnumComp = this.Proc_6(ptrVal.EnumComp, nextRecord.EnumComp);
+				nextRecord.PtrComp = ((Dhrystone.RecordType)this.m_Ptr_Glob).PtrComp;
+				nextRecord.IntComp = this.Proc_7(nextRecord.IntComp, 10);
+				this.m_Next_Ptr_Glob = nextRecord;
+			}
+			else
+			{
+				this.m_Ptr_Glob = nextRecord;
+			}
+		}
+
 		private int Proc_2(int Int_Par_Ref)
 		{
 			int intLoc = Int_Par_Ref + 10;
@@ -110,6 +186,14 @@ namespace Benchmarks
 				Int_Par_Ref = intLoc - this.m_Int_Glob;
 			}
 			return Int_Par_Ref;
+		}
+
+		private ValueType Proc_3()
+		{
+			Dhrystone.RecordType record = (Dhrystone.RecordType)this.m_Ptr_Glob;
+			record.IntComp = this.Proc_7(10, this.m_Int_Glob);
+			this.m_Ptr_Glob = record;
+			return record.PtrComp;
 		}
 
 		private void Proc_4()

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace Benchmarks
 {
@@ -19,6 +20,50 @@ namespace Benchmarks
 		public Fixed48Kernel(ValueType a_d)
 		{
 			this.Data = a_d;
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public static bool aa(BenchmarkRunner runner)
+		{
+			return KernelBase.RunKernel(runner, view => new Fixed48Kernel(new FixedParams(view, ToFixed)));
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public override bool Render()
+		{
+			FixedParams view = (FixedParams)this.Data;
+			long rowValue = view.x;
+			for (int row = view.g; row >= 0; row -= view.c)
+			{
+				long columnValue = view.a;
+				for (int column = view.u; column >= 0; column--)
+				{
+					long re = rowValue;
+					long im = columnValue;
+					int iterations = 0;
+					do
+					{
+						// A Q48 product needs 128 bits before it is shifted back. Shifting one bit
+						// less doubles the cross term, which must use re and im before they are
+						// squared.
+						long cross = (long)(ulong)(new quadint(im) * new quadint(re) >> (Shift - 1));
+						re = (long)(ulong)(new quadint(re) * new quadint(re) >> Shift);
+						im = (long)(ulong)(new quadint(im) * new quadint(im) >> Shift);
+						if (im + re > Bound)
+						{
+							break;
+						}
+						re = re - im + rowValue;
+						im = cross + columnValue;
+						iterations++;
+					}
+					while (iterations < 255);
+					view.l.SetPixel(row, column, iterations);
+					columnValue += view.h;
+				}
+				rowValue += view.k;
+			}
+			return true;
 		}
 	}
 }

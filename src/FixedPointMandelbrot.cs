@@ -24,7 +24,13 @@ namespace Benchmarks
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
-		public virtual bool Render()
+		public static bool aa(BenchmarkRunner runner)
+		{
+			return KernelBase.RunKernel(runner, view => new FixedPointMandelbrot(new FixedParams(view, ToFixed)));
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public override bool Render()
 		{
 			ValueType val;
 			long i, l, s;

@@ -25,6 +25,71 @@ namespace Benchmarks
 			this.Data = a_d;
 		}
 
+		[return: MarshalAs (UnmanagedType.I1)]
+		public static bool aa(BenchmarkRunner runner)
+		{
+			return KernelBase.RunKernel(runner, view => new Int32VectorKernel(new FractalFixedState(view, ToFixed)));
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public override bool Render()
+		{
+			FractalFixedState view = (FractalFixedState)this.Data;
+			Vector<int> limit = new Vector<int>(Limit);
+			Vector<int> scale = new Vector<int>(Scale);
+			Vector<int> halfScale = new Vector<int>(Scale / 2);
+			Vector<int> roundDown = new Vector<int>(1 - Scale / 2);
+			Vector<int> rowStep = new Vector<int>(view.k);
+			Vector<int> columnStep = new Vector<int>(Vector<int>.Count * view.h);
+			int[] laneOffsets = new int[Vector<int>.Count];
+			for (int lane = 0; lane < laneOffsets.Length; lane++)
+			{
+				laneOffsets[lane] = view.h * lane;
+			}
+			Vector<int> offsets = new Vector<int>(laneOffsets);
+			Vector<int> cRe = new Vector<int>(view.x);
+			for (int row = view.g; row >= 0; row -= view.c)
+			{
+				// Lane q is q columns further along, so one vector covers Count adjacent pixels.
+				Vector<int> cIm = new Vector<int>(view.a) + offsets;
+				for (int column = view.u; column >= 0; column -= Vector<int>.Count)
+				{
+					Vector<int> zRe = cRe;
+					Vector<int> zIm = cIm;
+					Vector<int> alive = new Vector<int>(-1);
+					Vector<int> counts = Vector<int>.Zero;
+					int iterations = 0;
+					do
+					{
+						// Vectors have no shifts here. Dividing by Scale / 2 gives the doubled cross term;
+						// a negative product is lowered first so that it rounds down as a shift does.
+						Vector<int> product = zRe * zIm;
+						product = (product + Vector.BitwiseAnd(Vector.LessThan(product, Vector<int>.Zero), roundDown)) / halfScale;
+						Vector<int> re2 = zRe * zRe / scale;
+						Vector<int> im2 = zIm * zIm / scale;
+						// A lane stops counting at its first escape, whatever its values do after.
+						alive = Vector.BitwiseAnd(alive, Vector.LessThanOrEqual(re2 + im2, limit));
+						if (Vector.EqualsAll(alive, Vector<int>.Zero))
+						{
+							break;
+						}
+						zRe = re2 - im2 + cRe;
+						zIm = product + cIm;
+						// True lanes hold -1, so subtracting the mask counts the lanes still inside.
+						counts -= alive;
+						iterations++;
+					}
+					while (iterations < 255);
+					for (int lane = 0; lane < Vector<int>.Count; lane++)
+					{
+						view.l.SetPixel(row, column - lane, (int)counts[lane]);
+					}
+					cIm += columnStep;
+				}
+				cRe += rowStep;
+			}
+			return true;
+		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
 		public static bool IsIntVectorSupported()

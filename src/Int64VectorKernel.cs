@@ -25,6 +25,72 @@ namespace Benchmarks
 			Data = a_d;
 		}
 
+		[return: MarshalAs (UnmanagedType.I1)]
+		public static bool aa(BenchmarkRunner runner)
+		{
+			return KernelBase.RunKernel(runner, view => new Int64VectorKernel(new FixedParams(view, ToFixed)));
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public override bool Render()
+		{
+			FixedParams view = (FixedParams)this.Data;
+			Vector<long> limit = new Vector<long>(Bound);
+			Vector<long> scale = new Vector<long>(One);
+			Vector<long> halfScale = new Vector<long>(One / 2);
+			Vector<long> roundDown = new Vector<long>(1 - One / 2);
+			Vector<long> rowStep = new Vector<long>(view.k);
+			Vector<long> columnStep = new Vector<long>(Vector<long>.Count * view.h);
+			long[] laneOffsets = new long[Vector<long>.Count];
+			for (int lane = 0; lane < laneOffsets.Length; lane++)
+			{
+				laneOffsets[lane] = view.h * lane;
+			}
+			Vector<long> offsets = new Vector<long>(laneOffsets);
+			Vector<long> cRe = new Vector<long>(view.x);
+			for (int row = view.g; row >= 0; row -= view.c)
+			{
+				// Lane q is q columns further along, so one vector covers Count adjacent pixels.
+				Vector<long> cIm = new Vector<long>(view.a) + offsets;
+				for (int column = view.u; column >= 0; column -= Vector<long>.Count)
+				{
+					Vector<long> zRe = cRe;
+					Vector<long> zIm = cIm;
+					Vector<long> alive = new Vector<long>(-1);
+					Vector<long> counts = Vector<long>.Zero;
+					int iterations = 0;
+					do
+					{
+						// Vectors have no shifts here. Dividing by One / 2 gives the doubled cross term;
+						// a negative product is lowered first so that it rounds down as a shift does.
+						Vector<long> product = zRe * zIm;
+						product = (product + Vector.BitwiseAnd(Vector.LessThan(product, Vector<long>.Zero), roundDown)) / halfScale;
+						Vector<long> re2 = zRe * zRe / scale;
+						Vector<long> im2 = zIm * zIm / scale;
+						// A lane stops counting at its first escape, whatever its values do after.
+						alive = Vector.BitwiseAnd(alive, Vector.LessThanOrEqual(re2 + im2, limit));
+						if (Vector.EqualsAll(alive, Vector<long>.Zero))
+						{
+							break;
+						}
+						zRe = re2 - im2 + cRe;
+						zIm = product + cIm;
+						// True lanes hold -1, so subtracting the mask counts the lanes still inside.
+						counts -= alive;
+						iterations++;
+					}
+					while (iterations < 255);
+					for (int lane = 0; lane < Vector<long>.Count; lane++)
+					{
+						view.l.SetPixel(row, column - lane, (int)counts[lane]);
+					}
+					cIm += columnStep;
+				}
+				cRe += rowStep;
+			}
+			return true;
+		}
+
 		[return:MarshalAs(UnmanagedType.I1)]
 		public static bool IsLongVectorSupported()
 		{

@@ -15,8 +15,14 @@ namespace Benchmarks
 			this.State = state;
 		}
 
+		[return: MarshalAs (UnmanagedType.I1)]
+		public static bool aa(BenchmarkRunner runner)
+		{
+			return KernelBase.RunKernel(runner, view => new MandelbrotDouble(view));
+		}
+
 		[return: MarshalAs (UnmanagedType.U1)]
-		public virtual bool Render()
+		public override bool Render()
 		{
 			ValueType state = this.State;
 			double rowValue = ((FractalDoubleState)state).x;
@@ -47,7 +53,7 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					((FractalDoubleState)this.State).l.xx(row, column, iterations);
+					((FractalDoubleState)this.State).l.SetPixel(row, column, iterations);
 					columnValue = ((FractalDoubleState)this.State).h + columnValue;
 				}
 				state = this.State;

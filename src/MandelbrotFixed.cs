@@ -29,8 +29,14 @@ namespace Benchmarks
 			this.State = state;
 		}
 
+		[return: MarshalAs (UnmanagedType.I1)]
+		public static bool aa(BenchmarkRunner runner)
+		{
+			return KernelBase.RunKernel(runner, view => new MandelbrotFixed(new FractalFixedState(view, ToFixedPoint)));
+		}
+
 		[return: MarshalAs (UnmanagedType.U1)]
-		public virtual bool Render()
+		public override bool Render()
 		{
 			ValueType state = this.State;
 			int rowValue = ((FractalFixedState)state).x;
@@ -59,7 +65,7 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					((FractalFixedState)this.State).l.xx(row, column, iterations);
+					((FractalFixedState)this.State).l.SetPixel(row, column, iterations);
 					columnValue += ((FractalFixedState)this.State).h;
 				}
 				state = this.State;

@@ -15,8 +15,14 @@ namespace Benchmarks
 			this.State = state;
 		}
 
+		[return: MarshalAs (UnmanagedType.I1)]
+		public static bool aa(BenchmarkRunner runner)
+		{
+			return KernelBase.RunKernel(runner, view => new MandelbrotSingle(new SingleParams(view)));
+		}
+
 		[return: MarshalAs (UnmanagedType.U1)]
-		public virtual bool Render()
+		public override bool Render()
 		{
 			ValueType state = this.State;
 			float rowValue = ((SingleParams)state).x;
@@ -46,7 +52,7 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					((SingleParams)this.State).l.xx(row, column, iterations);
+					((SingleParams)this.State).l.SetPixel(row, column, iterations);
 					columnValue += ((SingleParams)this.State).h;
 				}
 				state = this.State;

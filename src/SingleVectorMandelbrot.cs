@@ -17,10 +17,16 @@ namespace Benchmarks
 		{
 			this.Data = a_d;
 		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public static bool aa(BenchmarkRunner runner)
+		{
+			return KernelBase.RunKernel(runner, view => new SingleVectorMandelbrot(new SingleParams(view)));
+		}
 		
 
 		[return: MarshalAs (UnmanagedType.I1)]
-		public virtual bool Render()
+		public override bool Render()
 		{
 			int row, column, q, lane, pixelColumn, iteration;
 			Vector<int> inside, counts;

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace Benchmarks
 {
@@ -15,6 +16,50 @@ namespace Benchmarks
 		public ValueHolder(ValueType state)
 		{
 			this.Value = state;
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public static bool aa(BenchmarkRunner runner)
+		{
+			return KernelBase.RunKernel(runner, view => new ValueHolder(view));
+		}
+
+		[return: MarshalAs (UnmanagedType.I1)]
+		public override bool Render()
+		{
+			FractalDoubleState view = (FractalDoubleState)this.Value;
+			DoubleDouble rowValue = new DoubleDouble(view.x);
+			DoubleDouble rowStep = new DoubleDouble(view.k);
+			DoubleDouble columnStep = new DoubleDouble(view.h);
+			for (int row = view.g; row >= 0; row -= view.c)
+			{
+				DoubleDouble columnValue = new DoubleDouble(view.a);
+				for (int column = view.u; column >= 0; column--)
+				{
+					DoubleDouble re = rowValue;
+					DoubleDouble im = columnValue;
+					int iterations = 0;
+					do
+					{
+						// The cross term must use re and im before they are squared.
+						DoubleDouble cross = im * re;
+						re = re * re;
+						im = im * im;
+						if (im + re > ValueHolder.Limit)
+						{
+							break;
+						}
+						re = re - im + rowValue;
+						im = cross + cross + columnValue;
+						iterations++;
+					}
+					while (iterations < 255);
+					view.l.SetPixel(row, column, iterations);
+					columnValue = columnValue + columnStep;
+				}
+				rowValue = rowValue + rowStep;
+			}
+			return true;
 		}
 	}
 }

@@ -85,7 +85,7 @@ namespace Benchmarks
 		}
 
 		[return: MarshalAs (UnmanagedType.U1)]
-		public virtual bool Run()
+		public override bool Run()
 		{
 			this.x1 = 1.0;
 			this.x4 = -1.0;

@@ -86,7 +86,7 @@ namespace Benchmarks
 		}
 
 		[return: MarshalAs (UnmanagedType.U1)]
-		public virtual bool Run()
+		public override bool Run()
 		{
 			this.x1 = 1f;
 			this.x4 = -1f;

@@ -17,10 +17,11 @@ namespace Benchmarks
 		}
 
 		/// <summary>
-		/// Runs one kernel a worker on a shared 320 by 200 canvas. The real axis goes from -2.0 in
+		/// Runs one kernel per worker on a shared 320 by 200 canvas. The real axis goes from -2.0 in
 		/// steps of 3.0/320, the imaginary axis is centred on 0 with the same step. create makes
 		/// the kernel for one worker's view. The rating is scaled by the pixels a worker renders
-		/// per pass; SpecialData is the packed canvas size and the secondary value its average.
+		/// per pass; SpecialData is the packed canvas size and the secondary value its average. The
+		/// canvas is saved to SpecialDataText when the host set it.
 		/// </summary>
 		[return: MarshalAs (UnmanagedType.U1)]
 		protected static bool RunKernel(BenchmarkRunner runner, Func<FractalDoubleState, KernelBase> create)

@@ -116,9 +116,18 @@ namespace Benchmarks
 			double hiB = b.Hi;
 			double product = hiB * hiA;
 			double hiProduct = product;
+			// Dekker's split: each high part becomes two halves of at most 26 bits whose products
+			// are exact, so productError is the exact rounding error of hiB * hiA.
+			double split = 134217729.0 * hiA;
+			double hiA1 = split - (split - hiA);
+			double hiA2 = hiA - hiA1;
+			split = 134217729.0 * hiB;
+			double hiB1 = split - (split - hiB);
+			double hiB2 = hiB - hiB1;
+			double productError = hiB1 * hiA1 - product + hiB1 * hiA2 + hiB2 * hiA1 + hiB2 * hiA2;
 			double loA = a.Lo;
 			double loB = b.Lo;
-			double error = product - hiProduct + loB * loA + loB * hiA + loA * hiB;
+			double error = productError + loB * loA + loB * hiA + loA * hiB;
 			double total = error + hiProduct;
 			DoubleDouble result;
 			result.Hi = total;

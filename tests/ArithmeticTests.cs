@@ -48,11 +48,17 @@ namespace Benchmarks.Tests
 		}
 
 		[Fact]
-		public void DoubleDoubleKeepsTheLowPartOfASum()
+		public void DoubleDoubleKeepsTheLowPartOfASumAndAProduct()
 		{
 			DoubleDouble sum = new DoubleDouble(1.0) + new DoubleDouble(1e-20);
 			Assert.Equal(1.0, (double)sum);
 			Assert.Equal(1e-20, (double)(sum - new DoubleDouble(1.0)));
+
+			// (1 + 2^-30)^2 = 1 + 2^-29 + 2^-60, and the 2^-60 is below what the high part holds.
+			DoubleDouble factor = new DoubleDouble(1.0 + Math.Pow(2, -30));
+			DoubleDouble square = factor * factor;
+			Assert.Equal(1.0 + Math.Pow(2, -29), (double)square);
+			Assert.Equal(Math.Pow(2, -60), (double)(square - new DoubleDouble(1.0 + Math.Pow(2, -29))));
 		}
 	}
 }

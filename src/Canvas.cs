@@ -101,7 +101,7 @@ namespace Benchmarks
 			byte[] buffer3;
 			try
 			{
-				stream = File.OpenWrite(sOutFileName);
+				stream = File.Create(sOutFileName);
 				buffer3 = BitConverter.GetBytes(Width);
 				buffer2 = BitConverter.GetBytes(Height);
 				// The header holds the height and then the width, 4 bytes each in machine byte

@@ -301,6 +301,11 @@ namespace Benchmarks
 					isOk = false;
 				}
 			}
+			// Every worker has ended, so no one waits on these handles any more.
+			foreach (EventWaitHandle handle in waitHandles)
+				handle.Close();
+			enter.Close();
+			exit.Close();
 			if ((((long) 0L) != timestamp))
 			{
 				// Total repeats per second across all threads, then averaged per thread.

@@ -10,7 +10,7 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.U1)]
 		public abstract bool Run();
 
-		public bool a()
+		public bool RunOnce()
 		{
 			return this.Run();
 		}

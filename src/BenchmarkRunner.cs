@@ -181,7 +181,7 @@ namespace Benchmarks
 			bool isOk;
 			int actualRunsOnAllThreads;
 			
-			BenchmarkRunner2[] tasks;
+			ThreadWorker[] tasks;
 			
 			this.TimerFrequency = Stopwatch.Frequency;
 			actualRunsOnAllThreads = 0;
@@ -195,7 +195,7 @@ namespace Benchmarks
 			exit = new ManualResetEvent(false);
 			enter = m_startEvent;
 			waitHandles = events1;
-			tasks = new BenchmarkRunner2[size];
+			tasks = new ThreadWorker[size];
 			threads = new Thread[size];
 			// Saved so the runner thread's priority can be restored after the passes.
 			ThreadPriority priority = Thread.CurrentThread.Priority;
@@ -209,7 +209,7 @@ namespace Benchmarks
 
 			for (i = 0; i < this.ThreadCount; i++)
 			{
-				BenchmarkRunner2 task = new BenchmarkRunner2();
+				ThreadWorker task = new ThreadWorker();
 				EventWaitHandle item = new AutoResetEvent(false);
 
 				tasks[i] = task;

@@ -6,6 +6,6 @@ namespace Benchmarks
 	/// </summary>
 	internal interface IBenchmark
 	{
-		bool a();
+		bool RunOnce();
 	}
 }

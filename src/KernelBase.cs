@@ -11,7 +11,7 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.U1)]
 		public abstract bool Render();
 
-		public bool a()
+		public bool RunOnce()
 		{
 			return this.Render();
 		}

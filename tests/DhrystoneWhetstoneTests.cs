@@ -23,8 +23,8 @@ namespace Benchmarks.Tests
 		[Fact]
 		public void OneDhrystoneRepeatEndsWithTheDocumentedGlobals()
 		{
-			Assert.True(new Dhrystone(10).a());
-			Assert.True(new DhrystoneBenchmark(10).a());
+			Assert.True(new Dhrystone(10).RunOnce());
+			Assert.True(new DhrystoneBenchmark(10).RunOnce());
 		}
 	}
 }

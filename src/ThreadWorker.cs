@@ -2,7 +2,7 @@ using System.Threading;
 
 namespace Benchmarks
 {
-  internal class BenchmarkRunner2
+  internal class ThreadWorker
 	{
 
 		public IBenchmark Benchmark;
@@ -44,7 +44,7 @@ namespace Benchmarks
 						{
 							do
 							{
-								bool ok = this.Benchmark.a();
+								bool ok = this.Benchmark.RunOnce();
 								this.Succeeded = ok;
 								if (!ok)
 								{

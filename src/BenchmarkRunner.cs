@@ -367,7 +367,7 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.I1)]
 		public bool RunKernelX()
 		{
-			return ValueHolder.aa(this);
+			return MandelbrotDoubleDouble.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -379,13 +379,13 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.I1)]
 		public bool RunFixedPointMandelbrot()
 		{
-			return FixedPointMandelbrot.aa(this);
+			return FixedPointMandelbrot.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
 		public bool RunFixed48Kernel()
 		{
-			return Fixed48Kernel.aa(this);
+			return Fixed48Kernel.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -394,8 +394,8 @@ namespace Benchmarks
 			// Falls back to the scalar kernel when the hardware does not accelerate float vectors
 			// of more than one lane.
 			if (SingleVectorMandelbrot.IsSingleVectorSupported())
-				return SingleVectorMandelbrot.aa(this);
-			return MandelbrotSingle.aa(this);
+				return SingleVectorMandelbrot.Execute(this);
+			return MandelbrotSingle.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -403,14 +403,14 @@ namespace Benchmarks
 		{
 			// Falls back to the scalar kernel when double vectors are not hardware accelerated.
 			if (DoubleVectorKernel.IsDoubleVectorSupported())
-				return DoubleVectorKernel.aa(this);
-			return MandelbrotDouble.aa(this);
+				return DoubleVectorKernel.Execute(this);
+			return MandelbrotDouble.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
 		public bool RunInt64ScalarKernel()
 		{
-			return FixedPointMandelbrot.aa(this);
+			return FixedPointMandelbrot.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -419,8 +419,8 @@ namespace Benchmarks
 			// Falls back to the scalar fixed-point kernel when int vectors are not hardware
 			// accelerated.
 			if (Int32VectorKernel.IsIntVectorSupported())
-				return Int32VectorKernel.aa(this);
-			return MandelbrotFixed.aa(this);
+				return Int32VectorKernel.Execute(this);
+			return MandelbrotFixed.Execute(this);
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -429,8 +429,8 @@ namespace Benchmarks
 			// Falls back to the scalar fixed-point kernel when long vectors are not hardware
 			// accelerated.
 			if (Int64VectorKernel.IsLongVectorSupported())
-				return Int64VectorKernel.aa(this);
-			return FixedPointMandelbrot.aa(this);
+				return Int64VectorKernel.Execute(this);
+			return FixedPointMandelbrot.Execute(this);
 		}
 	}
 }

@@ -23,8 +23,8 @@ namespace Benchmarks
 		public static int GetFrameworkVersion()
 		{
 			int result = 0;
-			// Returns 0 if the key is absent. Otherwise returns the largest value Module1.lo gives
-			// for any subkey that opens.
+			// Returns 0 if the key is absent. Otherwise returns the largest value
+			// NdpKey.GetVersionCode gives for any subkey that opens.
 			RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP");
 			if (registryKey != null)
 			{
@@ -39,7 +39,7 @@ namespace Benchmarks
 							RegistryKey subKey = registryKey.OpenSubKey(subKeyNames[index]);
 							if (null != subKey)
 							{
-								int version = Module1.lo(subKey);
+								int version = NdpKey.GetVersionCode(subKey);
 								int highest;
 								if (result <= version)
 								{

@@ -26,7 +26,7 @@ namespace Benchmarks
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
-		public static bool aa(BenchmarkRunner runner)
+		public static bool Execute(BenchmarkRunner runner)
 		{
 			return KernelBase.RunKernel(runner, view => new Int32VectorKernel(new FractalFixedState(view, ToFixed)));
 		}

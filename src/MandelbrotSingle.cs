@@ -16,7 +16,7 @@ namespace Benchmarks
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
-		public static bool aa(BenchmarkRunner runner)
+		public static bool Execute(BenchmarkRunner runner)
 		{
 			return KernelBase.RunKernel(runner, view => new MandelbrotSingle(new SingleParams(view)));
 		}

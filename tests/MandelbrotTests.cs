@@ -7,7 +7,7 @@ namespace Benchmarks.Tests
 {
 	public class MandelbrotTests
 	{
-		private static readonly Lazy<byte[]> ScalarDouble = new Lazy<byte[]>(() => Render(MandelbrotDouble.aa, out _));
+		private static readonly Lazy<byte[]> ScalarDouble = new Lazy<byte[]>(() => Render(MandelbrotDouble.Execute, out _));
 
 		// Runs one kernel job on 2 threads through the runner and returns the image it saves.
 		private static byte[] Render(Func<BenchmarkRunner, bool> job, out BenchmarkRunner runner)
@@ -98,22 +98,22 @@ namespace Benchmarks.Tests
 				case "SingleVector":
 					// The vector kernel steps its lanes' columns Count at a time, so the float
 					// rounding of a few points differs.
-					vector = Render(SingleVectorMandelbrot.aa, out _);
-					scalar = Render(MandelbrotSingle.aa, out _);
+					vector = Render(SingleVectorMandelbrot.Execute, out _);
+					scalar = Render(MandelbrotSingle.Execute, out _);
 					break;
 				case "DoubleVector":
-					vector = Render(DoubleVectorKernel.aa, out _);
+					vector = Render(DoubleVectorKernel.Execute, out _);
 					scalar = ScalarDouble.Value;
 					break;
 				case "Int32Vector":
-					vector = Render(Int32VectorKernel.aa, out _);
+					vector = Render(Int32VectorKernel.Execute, out _);
 					Q11.Set(11);
-					try { scalar = Render(MandelbrotFixed.aa, out _); } finally { Q11.Set(12); }
+					try { scalar = Render(MandelbrotFixed.Execute, out _); } finally { Q11.Set(12); }
 					break;
 				default:
-					vector = Render(Int64VectorKernel.aa, out _);
+					vector = Render(Int64VectorKernel.Execute, out _);
 					Q23.Set(23);
-					try { scalar = Render(FixedPointMandelbrot.aa, out _); } finally { Q23.Set(24); }
+					try { scalar = Render(FixedPointMandelbrot.Execute, out _); } finally { Q23.Set(24); }
 					break;
 			}
 			Assert.InRange(vector.Where((p, i) => p != scalar[i]).Count(), 0, differingPoints);

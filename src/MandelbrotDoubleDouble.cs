@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Benchmarks
 {
-	internal class ValueHolder : KernelBase
+	internal class MandelbrotDoubleDouble : KernelBase
 	{
 
 		protected ValueType Value;
@@ -13,15 +13,15 @@ namespace Benchmarks
 		/// </summary>
 		protected static double Limit = 4.0;
 
-		public ValueHolder(ValueType state)
+		public MandelbrotDoubleDouble(ValueType state)
 		{
 			this.Value = state;
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
-		public static bool aa(BenchmarkRunner runner)
+		public static bool Execute(BenchmarkRunner runner)
 		{
-			return KernelBase.RunKernel(runner, view => new ValueHolder(view));
+			return KernelBase.RunKernel(runner, view => new MandelbrotDoubleDouble(view));
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -45,7 +45,7 @@ namespace Benchmarks
 						DoubleDouble cross = im * re;
 						re = re * re;
 						im = im * im;
-						if (im + re > ValueHolder.Limit)
+						if (im + re > MandelbrotDoubleDouble.Limit)
 						{
 							break;
 						}

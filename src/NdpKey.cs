@@ -3,14 +3,14 @@ using System;
 
 namespace Benchmarks
 {
-	internal static class Module1
+	internal static class NdpKey
 	{
 		/// <summary>
 		/// The version code of one NDP subkey, packed as major<<24 | minor<<16 | SP<<8 like
 		/// GetOsVersionCode. The version is the key's "Version" string; a key without one (v4
 		/// keeps it in v4\Full) gives the largest code of its subkeys. 0 when no version is found.
 		/// </summary>
-		public static int lo(RegistryKey key)
+		public static int GetVersionCode(RegistryKey key)
 		{
 			Version version;
 			if (Version.TryParse(key.GetValue("Version") as string, out version))
@@ -25,7 +25,7 @@ namespace Benchmarks
 				{
 					if (null != subKey)
 					{
-						result = Math.Max(result, Module1.lo(subKey));
+						result = Math.Max(result, NdpKey.GetVersionCode(subKey));
 					}
 				}
 			}

@@ -29,20 +29,20 @@ namespace Benchmarks
 		{
 			FractalDoubleState view = (FractalDoubleState)this.Data;
 			Vector<double> limit = new Vector<double>(Threshold);
-			Vector<double> rowStep = new Vector<double>(view.k);
-			Vector<double> columnStep = new Vector<double>(Vector<double>.Count * view.h);
+			Vector<double> rowStep = new Vector<double>(view.ReStep);
+			Vector<double> columnStep = new Vector<double>(Vector<double>.Count * view.ImStep);
 			double[] laneOffsets = new double[Vector<double>.Count];
 			for (int lane = 0; lane < laneOffsets.Length; lane++)
 			{
-				laneOffsets[lane] = view.h * lane;
+				laneOffsets[lane] = view.ImStep * lane;
 			}
 			Vector<double> offsets = new Vector<double>(laneOffsets);
-			Vector<double> cRe = new Vector<double>(view.x);
-			for (int row = view.g; row >= 0; row -= view.c)
+			Vector<double> cRe = new Vector<double>(view.Re);
+			for (int row = view.FirstRow; row >= 0; row -= view.RowStride)
 			{
 				// Lane q is q columns further along, so one vector covers Count adjacent pixels.
-				Vector<double> cIm = new Vector<double>(view.a) + offsets;
-				for (int column = view.u; column >= 0; column -= Vector<double>.Count)
+				Vector<double> cIm = new Vector<double>(view.Im) + offsets;
+				for (int column = view.FirstColumn; column >= 0; column -= Vector<double>.Count)
 				{
 					Vector<double> zRe = cRe;
 					Vector<double> zIm = cIm;
@@ -70,7 +70,7 @@ namespace Benchmarks
 					while (iterations < 255);
 					for (int lane = 0; lane < Vector<double>.Count; lane++)
 					{
-						view.l.SetPixel(row, column - lane, (int)counts[lane]);
+						view.Canvas.SetPixel(row, column - lane, (int)counts[lane]);
 					}
 					cIm += columnStep;
 				}

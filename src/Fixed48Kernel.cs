@@ -32,11 +32,11 @@ namespace Benchmarks
 		public override bool Render()
 		{
 			FixedParams view = (FixedParams)this.Data;
-			long rowValue = view.x;
-			for (int row = view.g; row >= 0; row -= view.c)
+			long rowValue = view.Re;
+			for (int row = view.FirstRow; row >= 0; row -= view.RowStride)
 			{
-				long columnValue = view.a;
-				for (int column = view.u; column >= 0; column--)
+				long columnValue = view.Im;
+				for (int column = view.FirstColumn; column >= 0; column--)
 				{
 					long re = rowValue;
 					long im = columnValue;
@@ -58,10 +58,10 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					view.l.SetPixel(row, column, iterations);
-					columnValue += view.h;
+					view.Canvas.SetPixel(row, column, iterations);
+					columnValue += view.ImStep;
 				}
-				rowValue += view.k;
+				rowValue += view.ReStep;
 			}
 			return true;
 		}

@@ -7,20 +7,20 @@ namespace Benchmarks
 	/// </summary>
 	internal struct FixedParams
 	{
-		public long x, a, k, h;
-		public int g, u, c;
-		public Canvas l;
+		public long Re, Im, ReStep, ImStep;
+		public int FirstRow, FirstColumn, RowStride;
+		public Canvas Canvas;
 
 		public FixedParams(FractalDoubleState view, Func<double, long> toFixed)
 		{
-			this.x = toFixed(view.x);
-			this.a = toFixed(view.a);
-			this.k = toFixed(view.k);
-			this.h = toFixed(view.h);
-			this.g = view.g;
-			this.u = view.u;
-			this.c = view.c;
-			this.l = view.l;
+			this.Re = toFixed(view.Re);
+			this.Im = toFixed(view.Im);
+			this.ReStep = toFixed(view.ReStep);
+			this.ImStep = toFixed(view.ImStep);
+			this.FirstRow = view.FirstRow;
+			this.FirstColumn = view.FirstColumn;
+			this.RowStride = view.RowStride;
+			this.Canvas = view.Canvas;
 		}
 	}
 }

@@ -37,13 +37,13 @@ namespace Benchmarks
 			int t, w, q;
 			long a;
 			val = this.Data;
-			for (i = ((FixedParams) (object) val).x, w = ((FixedParams) (object) val).g; w >= 0;
-				i = ((FixedParams) (object) val).k + i, w = w - ((FixedParams) (object) val).c)
+			for (i = ((FixedParams) (object) val).Re, w = ((FixedParams) (object) val).FirstRow; w >= 0;
+				i = ((FixedParams) (object) val).ReStep + i, w = w - ((FixedParams) (object) val).RowStride)
 			{
 				
-				a = ((FixedParams) (object) val).a;
-				for (t = ((FixedParams) (object) val).u; t >= 0;
-					a = ((FixedParams) (object) val).h + a,
+				a = ((FixedParams) (object) val).Im;
+				for (t = ((FixedParams) (object) val).FirstColumn; t >= 0;
+					a = ((FixedParams) (object) val).ImStep + a,
 					t = t - 1)
 				{
 					l = i;
@@ -66,7 +66,7 @@ namespace Benchmarks
 						// Counts stop at 255, the largest byte pixel value.
 						q++;
 					} while (q < 255);
-					((FixedParams) (object) this.Data).l.SetPixel(w, t, q);
+					((FixedParams) (object) this.Data).Canvas.SetPixel(w, t, q);
 				}
 			}
 

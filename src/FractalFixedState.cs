@@ -7,20 +7,20 @@ namespace Benchmarks
 	/// </summary>
 	internal struct FractalFixedState
 	{
-		public int x, a, k, h;
-		public int g, u, c;
-		public Canvas l;
+		public int Re, Im, ReStep, ImStep;
+		public int FirstRow, FirstColumn, RowStride;
+		public Canvas Canvas;
 
 		public FractalFixedState(FractalDoubleState view, Func<float, int> toFixed)
 		{
-			this.x = toFixed((float)view.x);
-			this.a = toFixed((float)view.a);
-			this.k = toFixed((float)view.k);
-			this.h = toFixed((float)view.h);
-			this.g = view.g;
-			this.u = view.u;
-			this.c = view.c;
-			this.l = view.l;
+			this.Re = toFixed((float)view.Re);
+			this.Im = toFixed((float)view.Im);
+			this.ReStep = toFixed((float)view.ReStep);
+			this.ImStep = toFixed((float)view.ImStep);
+			this.FirstRow = view.FirstRow;
+			this.FirstColumn = view.FirstColumn;
+			this.RowStride = view.RowStride;
+			this.Canvas = view.Canvas;
 		}
 	}
 }

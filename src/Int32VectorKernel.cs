@@ -39,20 +39,20 @@ namespace Benchmarks
 			Vector<int> scale = new Vector<int>(Scale);
 			Vector<int> halfScale = new Vector<int>(Scale / 2);
 			Vector<int> roundDown = new Vector<int>(1 - Scale / 2);
-			Vector<int> rowStep = new Vector<int>(view.k);
-			Vector<int> columnStep = new Vector<int>(Vector<int>.Count * view.h);
+			Vector<int> rowStep = new Vector<int>(view.ReStep);
+			Vector<int> columnStep = new Vector<int>(Vector<int>.Count * view.ImStep);
 			int[] laneOffsets = new int[Vector<int>.Count];
 			for (int lane = 0; lane < laneOffsets.Length; lane++)
 			{
-				laneOffsets[lane] = view.h * lane;
+				laneOffsets[lane] = view.ImStep * lane;
 			}
 			Vector<int> offsets = new Vector<int>(laneOffsets);
-			Vector<int> cRe = new Vector<int>(view.x);
-			for (int row = view.g; row >= 0; row -= view.c)
+			Vector<int> cRe = new Vector<int>(view.Re);
+			for (int row = view.FirstRow; row >= 0; row -= view.RowStride)
 			{
 				// Lane q is q columns further along, so one vector covers Count adjacent pixels.
-				Vector<int> cIm = new Vector<int>(view.a) + offsets;
-				for (int column = view.u; column >= 0; column -= Vector<int>.Count)
+				Vector<int> cIm = new Vector<int>(view.Im) + offsets;
+				for (int column = view.FirstColumn; column >= 0; column -= Vector<int>.Count)
 				{
 					Vector<int> zRe = cRe;
 					Vector<int> zIm = cIm;
@@ -82,7 +82,7 @@ namespace Benchmarks
 					while (iterations < 255);
 					for (int lane = 0; lane < Vector<int>.Count; lane++)
 					{
-						view.l.SetPixel(row, column - lane, (int)counts[lane]);
+						view.Canvas.SetPixel(row, column - lane, (int)counts[lane]);
 					}
 					cIm += columnStep;
 				}

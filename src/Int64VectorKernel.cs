@@ -39,20 +39,20 @@ namespace Benchmarks
 			Vector<long> scale = new Vector<long>(One);
 			Vector<long> halfScale = new Vector<long>(One / 2);
 			Vector<long> roundDown = new Vector<long>(1 - One / 2);
-			Vector<long> rowStep = new Vector<long>(view.k);
-			Vector<long> columnStep = new Vector<long>(Vector<long>.Count * view.h);
+			Vector<long> rowStep = new Vector<long>(view.ReStep);
+			Vector<long> columnStep = new Vector<long>(Vector<long>.Count * view.ImStep);
 			long[] laneOffsets = new long[Vector<long>.Count];
 			for (int lane = 0; lane < laneOffsets.Length; lane++)
 			{
-				laneOffsets[lane] = view.h * lane;
+				laneOffsets[lane] = view.ImStep * lane;
 			}
 			Vector<long> offsets = new Vector<long>(laneOffsets);
-			Vector<long> cRe = new Vector<long>(view.x);
-			for (int row = view.g; row >= 0; row -= view.c)
+			Vector<long> cRe = new Vector<long>(view.Re);
+			for (int row = view.FirstRow; row >= 0; row -= view.RowStride)
 			{
 				// Lane q is q columns further along, so one vector covers Count adjacent pixels.
-				Vector<long> cIm = new Vector<long>(view.a) + offsets;
-				for (int column = view.u; column >= 0; column -= Vector<long>.Count)
+				Vector<long> cIm = new Vector<long>(view.Im) + offsets;
+				for (int column = view.FirstColumn; column >= 0; column -= Vector<long>.Count)
 				{
 					Vector<long> zRe = cRe;
 					Vector<long> zIm = cIm;
@@ -82,7 +82,7 @@ namespace Benchmarks
 					while (iterations < 255);
 					for (int lane = 0; lane < Vector<long>.Count; lane++)
 					{
-						view.l.SetPixel(row, column - lane, (int)counts[lane]);
+						view.Canvas.SetPixel(row, column - lane, (int)counts[lane]);
 					}
 					cIm += columnStep;
 				}

@@ -33,14 +33,14 @@ namespace Benchmarks
 			for (int index = 0; index < threadCount; index++)
 			{
 				FractalDoubleState view;
-				view.g = canvas.Width - 1 - index;
-				view.x = -2.0 + index * step;
-				view.k = threadCount * step;
-				view.u = canvas.Height - 1;
-				view.a = -(canvas.Height - 1) * step / 2.0;
-				view.h = step;
-				view.c = threadCount;
-				view.l = canvas;
+				view.FirstRow = canvas.Width - 1 - index;
+				view.Re = -2.0 + index * step;
+				view.ReStep = threadCount * step;
+				view.FirstColumn = canvas.Height - 1;
+				view.Im = -(canvas.Height - 1) * step / 2.0;
+				view.ImStep = step;
+				view.RowStride = threadCount;
+				view.Canvas = canvas;
 				runner.Workers[index] = create(view);
 			}
 			bool result = runner.RunBenchmark();

@@ -25,11 +25,11 @@ namespace Benchmarks
 		public override bool Render()
 		{
 			ValueType state = this.State;
-			double rowValue = ((FractalDoubleState)state).x;
-			for (int row = ((FractalDoubleState)state).g; row >= 0; row -= ((FractalDoubleState)state).c)
+			double rowValue = ((FractalDoubleState)state).Re;
+			for (int row = ((FractalDoubleState)state).FirstRow; row >= 0; row -= ((FractalDoubleState)state).RowStride)
 			{
-				double columnValue = ((FractalDoubleState)state).a;
-				for (int column = ((FractalDoubleState)state).u; column >= 0; column--)
+				double columnValue = ((FractalDoubleState)state).Im;
+				for (int column = ((FractalDoubleState)state).FirstColumn; column >= 0; column--)
 				{
 					double re = rowValue;
 					double im = columnValue;
@@ -53,11 +53,11 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					((FractalDoubleState)this.State).l.SetPixel(row, column, iterations);
-					columnValue = ((FractalDoubleState)this.State).h + columnValue;
+					((FractalDoubleState)this.State).Canvas.SetPixel(row, column, iterations);
+					columnValue = ((FractalDoubleState)this.State).ImStep + columnValue;
 				}
 				state = this.State;
-				rowValue += ((FractalDoubleState)state).k;
+				rowValue += ((FractalDoubleState)state).ReStep;
 			}
 			return true;
 		}

@@ -28,13 +28,13 @@ namespace Benchmarks
 		public override bool Render()
 		{
 			FractalDoubleState view = (FractalDoubleState)this.Value;
-			DoubleDouble rowValue = new DoubleDouble(view.x);
-			DoubleDouble rowStep = new DoubleDouble(view.k);
-			DoubleDouble columnStep = new DoubleDouble(view.h);
-			for (int row = view.g; row >= 0; row -= view.c)
+			DoubleDouble rowValue = new DoubleDouble(view.Re);
+			DoubleDouble rowStep = new DoubleDouble(view.ReStep);
+			DoubleDouble columnStep = new DoubleDouble(view.ImStep);
+			for (int row = view.FirstRow; row >= 0; row -= view.RowStride)
 			{
-				DoubleDouble columnValue = new DoubleDouble(view.a);
-				for (int column = view.u; column >= 0; column--)
+				DoubleDouble columnValue = new DoubleDouble(view.Im);
+				for (int column = view.FirstColumn; column >= 0; column--)
 				{
 					DoubleDouble re = rowValue;
 					DoubleDouble im = columnValue;
@@ -54,7 +54,7 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					view.l.SetPixel(row, column, iterations);
+					view.Canvas.SetPixel(row, column, iterations);
 					columnValue = columnValue + columnStep;
 				}
 				rowValue = rowValue + rowStep;

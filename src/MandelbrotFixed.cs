@@ -39,11 +39,11 @@ namespace Benchmarks
 		public override bool Render()
 		{
 			ValueType state = this.State;
-			int rowValue = ((FractalFixedState)state).x;
-			for (int row = ((FractalFixedState)state).g; row >= 0; row -= ((FractalFixedState)state).c)
+			int rowValue = ((FractalFixedState)state).Re;
+			for (int row = ((FractalFixedState)state).FirstRow; row >= 0; row -= ((FractalFixedState)state).RowStride)
 			{
-				int columnValue = ((FractalFixedState)state).a;
-				for (int column = ((FractalFixedState)state).u; column >= 0; column--)
+				int columnValue = ((FractalFixedState)state).Im;
+				for (int column = ((FractalFixedState)state).FirstColumn; column >= 0; column--)
 				{
 					int re = rowValue;
 					int im = columnValue;
@@ -65,11 +65,11 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					((FractalFixedState)this.State).l.SetPixel(row, column, iterations);
-					columnValue += ((FractalFixedState)this.State).h;
+					((FractalFixedState)this.State).Canvas.SetPixel(row, column, iterations);
+					columnValue += ((FractalFixedState)this.State).ImStep;
 				}
 				state = this.State;
-				rowValue += ((FractalFixedState)state).k;
+				rowValue += ((FractalFixedState)state).ReStep;
 			}
 			return true;
 		}

@@ -25,11 +25,11 @@ namespace Benchmarks
 		public override bool Render()
 		{
 			ValueType state = this.State;
-			float rowValue = ((SingleParams)state).x;
-			for (int row = ((SingleParams)state).g; row >= 0; row -= ((SingleParams)state).c)
+			float rowValue = ((SingleParams)state).Re;
+			for (int row = ((SingleParams)state).FirstRow; row >= 0; row -= ((SingleParams)state).RowStride)
 			{
-				float columnValue = ((SingleParams)state).a;
-				for (int column = ((SingleParams)state).u; column >= 0; column--)
+				float columnValue = ((SingleParams)state).Im;
+				for (int column = ((SingleParams)state).FirstColumn; column >= 0; column--)
 				{
 					float re = rowValue;
 					float im = columnValue;
@@ -52,11 +52,11 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					((SingleParams)this.State).l.SetPixel(row, column, iterations);
-					columnValue += ((SingleParams)this.State).h;
+					((SingleParams)this.State).Canvas.SetPixel(row, column, iterations);
+					columnValue += ((SingleParams)this.State).ImStep;
 				}
 				state = this.State;
-				rowValue += ((SingleParams)state).k;
+				rowValue += ((SingleParams)state).ReStep;
 			}
 			return true;
 		}

@@ -5,20 +5,20 @@ namespace Benchmarks
 	/// </summary>
 	internal struct SingleParams
 	{
-		public float x, a, k, h;
-		public int g, u, c;
-		public Canvas l;
+		public float Re, Im, ReStep, ImStep;
+		public int FirstRow, FirstColumn, RowStride;
+		public Canvas Canvas;
 
 		public SingleParams(FractalDoubleState view)
 		{
-			this.x = (float)view.x;
-			this.a = (float)view.a;
-			this.k = (float)view.k;
-			this.h = (float)view.h;
-			this.g = view.g;
-			this.u = view.u;
-			this.c = view.c;
-			this.l = view.l;
+			this.Re = (float)view.Re;
+			this.Im = (float)view.Im;
+			this.ReStep = (float)view.ReStep;
+			this.ImStep = (float)view.ImStep;
+			this.FirstRow = view.FirstRow;
+			this.FirstColumn = view.FirstColumn;
+			this.RowStride = view.RowStride;
+			this.Canvas = view.Canvas;
 		}
 	}
 }

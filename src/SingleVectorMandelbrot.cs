@@ -35,9 +35,9 @@ namespace Benchmarks
 			float[] fff;
 			double step;
 			Vector<float> radius = new Vector<float>(EscapeRadius);
-			Vector<float> rowStep = new Vector<float>(((SingleParams) (object) this.Data).k);
-			cRe = new Vector<float>(((SingleParams) (object) this.Data).x);
-			step = ((SingleParams) (object) this.Data).h;
+			Vector<float> rowStep = new Vector<float>(((SingleParams) (object) this.Data).ReStep);
+			cRe = new Vector<float>(((SingleParams) (object) this.Data).Re);
+			step = ((SingleParams) (object) this.Data).ImStep;
 			
 			Vector<float> columnStep = new Vector<float>((float) (Vector<float>.Count * step));
 			
@@ -46,17 +46,17 @@ namespace Benchmarks
 
 			for (q = 0; q < Vector<float>.Count; q++)
 			{
-				fff[q] = (float) (((SingleParams) (object) this.Data).h * ((float) q));
+				fff[q] = (float) (((SingleParams) (object) this.Data).ImStep * ((float) q));
 			}
 			
 			offsets = new Vector<float>(fff);
 			parameters = this.Data;
-			row = ((SingleParams) (object) parameters).g;
+			row = ((SingleParams) (object) parameters).FirstRow;
 			while (row >= 0)
 			{
-				rowStart = new Vector<float>(((SingleParams) (object) parameters).a);
+				rowStart = new Vector<float>(((SingleParams) (object) parameters).Im);
 				cIm = rowStart + offsets;
-				column = ((SingleParams) (object) this.Data).u;
+				column = ((SingleParams) (object) this.Data).FirstColumn;
 				while (column >= 0)
 				{
 					zRe = cRe;
@@ -89,7 +89,7 @@ namespace Benchmarks
 					pixelColumn = column;
 					for (lane = 0; lane < Vector<float>.Count; lane++)
 					{
-						((SingleParams) (object) this.Data).l.SetPixel(row, pixelColumn, counts[lane]);
+						((SingleParams) (object) this.Data).Canvas.SetPixel(row, pixelColumn, counts[lane]);
 						// Lane values are stored in descending columns, starting from the current
 						// column.
 						pixelColumn--;
@@ -100,7 +100,7 @@ namespace Benchmarks
 				}
 				cRe = cRe + rowStep;
 				parameters = this.Data;
-				row = row - ((SingleParams) (object) parameters).c;
+				row = row - ((SingleParams) (object) parameters).RowStride;
 			}
 
 			return true;

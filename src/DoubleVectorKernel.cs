@@ -79,11 +79,11 @@ namespace Benchmarks
 			return true;
 		}
 
-		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+		[return: MarshalAs (UnmanagedType.I1)]
 		public static bool IsDoubleVectorSupported()
 		{
 			// Requires acceleration and more than one double lane.
-			return (bool) (Vector.IsHardwareAccelerated && Vector<double>.Count > 1);
+			return Vector.IsHardwareAccelerated && Vector<double>.Count > 1;
 
 		}
 	}

@@ -32,41 +32,40 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.I1)]
 		public override bool Render()
 		{
-			ValueType val;
-			long i, l, s;
-			int t, w, q;
-			long a;
-			val = this.Data;
-			for (i = ((FixedParams) (object) val).Re, w = ((FixedParams) (object) val).FirstRow; w >= 0;
-				i = ((FixedParams) (object) val).ReStep + i, w = w - ((FixedParams) (object) val).RowStride)
+			FixedParams view = (FixedParams)this.Data;
+			long rowValue, re, im;
+			int column, row, iterations;
+			long columnValue;
+			for (rowValue = view.Re, row = view.FirstRow; row >= 0;
+				rowValue = view.ReStep + rowValue, row = row - view.RowStride)
 			{
 				
-				a = ((FixedParams) (object) val).Im;
-				for (t = ((FixedParams) (object) val).FirstColumn; t >= 0;
-					a = ((FixedParams) (object) val).ImStep + a,
-					t = t - 1)
+				columnValue = view.Im;
+				for (column = view.FirstColumn; column >= 0;
+					columnValue = view.ImStep + columnValue,
+					column = column - 1)
 				{
-					l = i;
-					s = a;
-					q = 0;
+					re = rowValue;
+					im = columnValue;
+					iterations = 0;
 					do
 					{
-						// Shifting by one bit less doubles the product, giving 2*s*l in fixed
+						// Shifting by one bit less doubles the product, giving 2*im*re in fixed
 						// point.
-						long sol = (s * l) >> (Shift - 1);
-						l = (l * l) >> Shift;
-						s = (s * s) >> Shift;
+						long cross = (im * re) >> (Shift - 1);
+						re = (re * re) >> Shift;
+						im = (im * im) >> Shift;
 						// The squared terms are reused for the next iteration after this test.
-						if ((s + l) > Bound)
+						if ((im + re) > Bound)
 						{
 							break;
 						}
-						l = i - s + l;
-						s = sol + a;
+						re = rowValue - im + re;
+						im = cross + columnValue;
 						// Counts stop at 255, the largest byte pixel value.
-						q++;
-					} while (q < 255);
-					((FixedParams) (object) this.Data).Canvas.SetPixel(w, t, q);
+						iterations++;
+					} while (iterations < 255);
+					view.Canvas.SetPixel(row, column, iterations);
 				}
 			}
 

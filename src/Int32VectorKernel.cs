@@ -82,7 +82,7 @@ namespace Benchmarks
 					while (iterations < 255);
 					for (int lane = 0; lane < Vector<int>.Count; lane++)
 					{
-						view.Canvas.SetPixel(row, column - lane, (int)counts[lane]);
+						view.Canvas.SetPixel(row, column - lane, counts[lane]);
 					}
 					cIm += columnStep;
 				}
@@ -91,11 +91,11 @@ namespace Benchmarks
 			return true;
 		}
 
-		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+		[return: MarshalAs (UnmanagedType.I1)]
 		public static bool IsIntVectorSupported()
 		{
 			// Requires acceleration and more than one int lane.
-			return (bool) (Vector.IsHardwareAccelerated && Vector<int>.Count > 1);
+			return Vector.IsHardwareAccelerated && Vector<int>.Count > 1;
 		}
 	}
 }

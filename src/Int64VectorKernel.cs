@@ -94,7 +94,7 @@ namespace Benchmarks
 		[return:MarshalAs(UnmanagedType.I1)]
 		public static bool IsLongVectorSupported()
 		{
-			return (bool)(Vector.IsHardwareAccelerated && Vector<long>.Count > 1);
+			return Vector.IsHardwareAccelerated && Vector<long>.Count > 1;
 
 		}
 	}

@@ -24,12 +24,12 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.U1)]
 		public override bool Render()
 		{
-			ValueType state = this.State;
-			double rowValue = ((FractalDoubleState)state).Re;
-			for (int row = ((FractalDoubleState)state).FirstRow; row >= 0; row -= ((FractalDoubleState)state).RowStride)
+			FractalDoubleState view = (FractalDoubleState)this.State;
+			double rowValue = view.Re;
+			for (int row = view.FirstRow; row >= 0; row -= view.RowStride)
 			{
-				double columnValue = ((FractalDoubleState)state).Im;
-				for (int column = ((FractalDoubleState)state).FirstColumn; column >= 0; column--)
+				double columnValue = view.Im;
+				for (int column = view.FirstColumn; column >= 0; column--)
 				{
 					double re = rowValue;
 					double im = columnValue;
@@ -53,11 +53,10 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					((FractalDoubleState)this.State).Canvas.SetPixel(row, column, iterations);
-					columnValue = ((FractalDoubleState)this.State).ImStep + columnValue;
+					view.Canvas.SetPixel(row, column, iterations);
+					columnValue = view.ImStep + columnValue;
 				}
-				state = this.State;
-				rowValue += ((FractalDoubleState)state).ReStep;
+				rowValue += view.ReStep;
 			}
 			return true;
 		}

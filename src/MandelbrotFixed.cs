@@ -21,7 +21,7 @@ namespace Benchmarks
 		{
 			// Adds 0.5, then truncates toward zero. For example, 0.0003 gives 1 but -0.0003 gives
 			// 0.
-			return (int)((double)((float)MandelbrotFixed.FixedOne) * (double)f + 0.5);
+			return (int)(MandelbrotFixed.FixedOne * (double)f + 0.5);
 		}
 
 		public MandelbrotFixed(ValueType state)
@@ -38,12 +38,12 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.U1)]
 		public override bool Render()
 		{
-			ValueType state = this.State;
-			int rowValue = ((FractalFixedState)state).Re;
-			for (int row = ((FractalFixedState)state).FirstRow; row >= 0; row -= ((FractalFixedState)state).RowStride)
+			FractalFixedState view = (FractalFixedState)this.State;
+			int rowValue = view.Re;
+			for (int row = view.FirstRow; row >= 0; row -= view.RowStride)
 			{
-				int columnValue = ((FractalFixedState)state).Im;
-				for (int column = ((FractalFixedState)state).FirstColumn; column >= 0; column--)
+				int columnValue = view.Im;
+				for (int column = view.FirstColumn; column >= 0; column--)
 				{
 					int re = rowValue;
 					int im = columnValue;
@@ -65,11 +65,10 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					((FractalFixedState)this.State).Canvas.SetPixel(row, column, iterations);
-					columnValue += ((FractalFixedState)this.State).ImStep;
+					view.Canvas.SetPixel(row, column, iterations);
+					columnValue += view.ImStep;
 				}
-				state = this.State;
-				rowValue += ((FractalFixedState)state).ReStep;
+				rowValue += view.ReStep;
 			}
 			return true;
 		}

@@ -24,12 +24,12 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.U1)]
 		public override bool Render()
 		{
-			ValueType state = this.State;
-			float rowValue = ((SingleParams)state).Re;
-			for (int row = ((SingleParams)state).FirstRow; row >= 0; row -= ((SingleParams)state).RowStride)
+			SingleParams view = (SingleParams)this.State;
+			float rowValue = view.Re;
+			for (int row = view.FirstRow; row >= 0; row -= view.RowStride)
 			{
-				float columnValue = ((SingleParams)state).Im;
-				for (int column = ((SingleParams)state).FirstColumn; column >= 0; column--)
+				float columnValue = view.Im;
+				for (int column = view.FirstColumn; column >= 0; column--)
 				{
 					float re = rowValue;
 					float im = columnValue;
@@ -52,11 +52,10 @@ namespace Benchmarks
 						iterations++;
 					}
 					while (iterations < 255);
-					((SingleParams)this.State).Canvas.SetPixel(row, column, iterations);
-					columnValue += ((SingleParams)this.State).ImStep;
+					view.Canvas.SetPixel(row, column, iterations);
+					columnValue += view.ImStep;
 				}
-				state = this.State;
-				rowValue += ((SingleParams)state).ReStep;
+				rowValue += view.ReStep;
 			}
 			return true;
 		}

@@ -28,35 +28,33 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.I1)]
 		public override bool Render()
 		{
-			int row, column, q, lane, pixelColumn, iteration;
+			int row, column, lane, pixelColumn, iteration;
 			Vector<int> inside, counts;
 			Vector<float> rowStart, cRe, cIm, zRe, zIm, product, re2, im2, offsets;
-			ValueType parameters;
-			float[] fff;
-			double step;
+			SingleParams view = (SingleParams)this.Data;
+			float[] laneOffsets;
 			Vector<float> radius = new Vector<float>(EscapeRadius);
-			Vector<float> rowStep = new Vector<float>(((SingleParams) (object) this.Data).ReStep);
-			cRe = new Vector<float>(((SingleParams) (object) this.Data).Re);
-			step = ((SingleParams) (object) this.Data).ImStep;
+			Vector<float> rowStep = new Vector<float>(view.ReStep);
+			cRe = new Vector<float>(view.Re);
 			
-			Vector<float> columnStep = new Vector<float>((float) (Vector<float>.Count * step));
+			Vector<float> columnStep = new Vector<float>(Vector<float>.Count * view.ImStep);
 			
-			// Lane q starts q*h further along, so one vector covers Count adjacent pixels.
-			fff = new float[Vector<float>.Count];
+			// Each lane starts ImStep further along than the one before, so one vector covers Count
+			// adjacent pixels.
+			laneOffsets = new float[Vector<float>.Count];
 
-			for (q = 0; q < Vector<float>.Count; q++)
+			for (lane = 0; lane < Vector<float>.Count; lane++)
 			{
-				fff[q] = (float) (((SingleParams) (object) this.Data).ImStep * ((float) q));
+				laneOffsets[lane] = view.ImStep * lane;
 			}
 			
-			offsets = new Vector<float>(fff);
-			parameters = this.Data;
-			row = ((SingleParams) (object) parameters).FirstRow;
+			offsets = new Vector<float>(laneOffsets);
+			row = view.FirstRow;
 			while (row >= 0)
 			{
-				rowStart = new Vector<float>(((SingleParams) (object) parameters).Im);
+				rowStart = new Vector<float>(view.Im);
 				cIm = rowStart + offsets;
-				column = ((SingleParams) (object) this.Data).FirstColumn;
+				column = view.FirstColumn;
 				while (column >= 0)
 				{
 					zRe = cRe;
@@ -89,7 +87,7 @@ namespace Benchmarks
 					pixelColumn = column;
 					for (lane = 0; lane < Vector<float>.Count; lane++)
 					{
-						((SingleParams) (object) this.Data).Canvas.SetPixel(row, pixelColumn, counts[lane]);
+						view.Canvas.SetPixel(row, pixelColumn, counts[lane]);
 						// Lane values are stored in descending columns, starting from the current
 						// column.
 						pixelColumn--;
@@ -99,8 +97,7 @@ namespace Benchmarks
 					column = column - Vector<float>.Count;
 				}
 				cRe = cRe + rowStep;
-				parameters = this.Data;
-				row = row - ((SingleParams) (object) parameters).RowStride;
+				row = row - view.RowStride;
 			}
 
 			return true;
@@ -109,7 +106,7 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.I1)]
 		public static bool IsSingleVectorSupported()
 		{
-			return (bool) (Vector.IsHardwareAccelerated && Vector<float>.Count > 1);
+			return Vector.IsHardwareAccelerated && Vector<float>.Count > 1;
 		}
 	}
 }

@@ -148,7 +148,7 @@ namespace Benchmarks
 
 			// Packs each part truncated to a byte as major<<24 | minor<<16 | servicePack<<8, low
 			// byte zero. Example: 6.1 with "Service Pack 1" gives 0x06010100.
-			return (((int)((byte)major) << 8) | (int)((byte)minor)) << 16 | (((int)((byte)servicePack)) << 8);
+			return ((byte)major << 24) | ((byte)minor << 16) | ((byte)servicePack << 8);
 		}
 
 		public double GetRating()
@@ -162,7 +162,7 @@ namespace Benchmarks
 		/// </summary>
 		public void ScaleRating(double a_d)
 		{
-			this.Rating = (double)this.ThreadCount * a_d * this.Rating;
+			this.Rating = this.ThreadCount * a_d * this.Rating;
 		}
 
 		[return: MarshalAs (UnmanagedType.I1)]
@@ -189,22 +189,19 @@ namespace Benchmarks
 			
 			
 			int size = this.ThreadCount;
-			EventWaitHandle[] events1 = new EventWaitHandle[size];
 			ManualResetEvent enter, exit;
-			ManualResetEvent m_startEvent = new ManualResetEvent(false);
 			exit = new ManualResetEvent(false);
-			enter = m_startEvent;
-			waitHandles = events1;
+			enter = new ManualResetEvent(false);
+			waitHandles = new EventWaitHandle[size];
 			tasks = new ThreadWorker[size];
 			threads = new Thread[size];
 			// Saved so the runner thread's priority can be restored after the passes.
 			ThreadPriority priority = Thread.CurrentThread.Priority;
 			y = this.Priority;
-			int num2, num3;
+			int iterations;
 			if ((0 != y))
 			{
-				ThreadPriority priority2 = (y <= 0) ? ThreadPriority.Lowest : ThreadPriority.Highest;
-				Thread.CurrentThread.Priority = priority2;
+				Thread.CurrentThread.Priority = (y <= 0) ? ThreadPriority.Lowest : ThreadPriority.Highest;
 			}
 
 			for (i = 0; i < this.ThreadCount; i++)
@@ -218,7 +215,7 @@ namespace Benchmarks
 				task.Iterations = 3;
 				task.Rounds = numRuns;
 				task.Benchmark = this.Workers[i];
-				task.StartSignal = m_startEvent;
+				task.StartSignal = enter;
 				task.ResumeSignal = exit;
 				task.ReadySignal = item;
 				task.Enabled = true;
@@ -230,8 +227,7 @@ namespace Benchmarks
 				y = this.Priority;
 				if ((0 != y))
 				{
-					ThreadPriority priority3 = (y <= 0) ? ThreadPriority.Lowest : ThreadPriority.Highest;
-					threads[i].Priority = priority3;
+					threads[i].Priority = (y <= 0) ? ThreadPriority.Lowest : ThreadPriority.Highest;
 				}
 				threads[i].Start();
 			}
@@ -242,19 +238,19 @@ namespace Benchmarks
 				{
 					// Every worker must signal ready before the clock starts, and exit is reset
 					// before enter is set so no worker leaves a pass early.
-					this.WaitAllChunked(waitHandles, 300000);
+					this.WaitAllChunked(waitHandles, WaitTimeoutMs);
 					exit.Reset();
 					timestamp = Stopwatch.GetTimestamp();
 					enter.Set();
 					// Only the time between releasing the workers and all of them signalling done
 					// is measured.
-					isOk = this.WaitAllChunked(waitHandles, 300000);
+					isOk = this.WaitAllChunked(waitHandles, WaitTimeoutMs);
 					timestamp = Stopwatch.GetTimestamp() - timestamp;
 					enter.Reset();
 					exit.Set();
-					// Calibration: rescales each worker's repeat count g so one pass takes about
-					// TargetSeconds. Example: a 2 s pass with g = 3 gives 0.667 s per repeat, so
-					// the new g is 30 / 0.667 = 45.
+					// Calibration: rescales each worker's Iterations so one pass takes about
+					// TargetSeconds. Example: a 2 s pass with 3 iterations gives 0.667 s per
+					// repeat, so the new count is 30 / 0.667 = 45.
 					if (x < numRuns)
 					{
 						actualRunsOnAllThreads = 0;
@@ -263,14 +259,13 @@ namespace Benchmarks
 						{
 							do
 							{
-								if ((((long) 0L) != timestamp))
+								if (0 != timestamp)
 								{
-									double quant = (((((double) timestamp) / ((double) this.TimerFrequency)) / ((double) tasks[y2].Iterations)));
-									num2 = (int) (TargetSeconds / quant);
+									double quant = (double)timestamp / this.TimerFrequency / tasks[y2].Iterations;
+									iterations = (int)(TargetSeconds / quant);
 									// At least one repeat is kept even when a single repeat
 									// already exceeds TargetSeconds.
-									num3 = ((1 <= num2) ? num2 : 1);
-									tasks[y2].Iterations = num3;
+									tasks[y2].Iterations = (1 <= iterations) ? iterations : 1;
 								}
 								actualRunsOnAllThreads += tasks[y2].Iterations;
 								y2++;
@@ -306,10 +301,10 @@ namespace Benchmarks
 				handle.Close();
 			enter.Close();
 			exit.Close();
-			if ((((long) 0L) != timestamp))
+			if (0 != timestamp)
 			{
 				// Total repeats per second across all threads, then averaged per thread.
-				Rating = (double) ((((double) TimerFrequency) / ((double) timestamp)) * ((double) actualRunsOnAllThreads));
+				Rating = (double)TimerFrequency / timestamp * actualRunsOnAllThreads;
 				
 				// Score weighted on the number of used threads
 				Rating = Rating / this.ThreadCount;
@@ -335,7 +330,7 @@ namespace Benchmarks
 				
 				do {
 					restCount = (sz - i);
-					sz_tasks = (restCount >= 64) ? 64 : restCount;
+					sz_tasks = (restCount >= ChunkSize) ? ChunkSize : restCount;
 					part = new EventWaitHandle[sz_tasks];
 					System.Array.Copy(waitHandles, i, part, 0, sz_tasks);
 

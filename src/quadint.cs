@@ -16,46 +16,24 @@ namespace Benchmarks
 
 		public quadint(long a)
 		{
-			int num;
-			quadint num1;
 			// Sign-extends into the high half.
 			if (a >= 0L)
-				num = 0;
+				this.high = 0;
 			else
-				num = -1;
-			int num2 = num;
-			num1.high = num2;
-			num1.Low = (ulong) a;
-			this.high = num1.high;
-			this.Low = num1.Low;
+				this.high = -1;
+			this.Low = (ulong) a;
 		}
 
 		public quadint(ulong a)
 		{
-			quadint num;
-
-			num.high = 0L;
-			num.Low = a;
-			this.high = num.high;
-			this.Low = num.Low;
+			this.high = 0L;
+			this.Low = a;
 		}
 
 
 		public static explicit operator quadint(long u)
 		{
-			quadint num;
-			int num2;
-			quadint num3;
-
-			if (u >= 0L)
-				num2 = 0;
-			else
-				num2 = -1;
-			int num1 = num2;
-			num3.high = num1;
-			num3.Low = (ulong) u;
-			num = num3;
-			return num;
+			return new quadint(u);
 		}
 
 		public static explicit operator quadint(ulong u)
@@ -74,30 +52,24 @@ namespace Benchmarks
 
 		public static quadint operator +(quadint a, quadint b)
 		{
-			long num;
-			quadint num1 = a;
-			num1.Low = num1.Low + b.Low;
-			long num2 = num1.high + b.high;
-			num1.high = num2;
-			num = num2;
+			quadint sum = a;
+			sum.Low = sum.Low + b.Low;
+			sum.high = sum.high + b.high;
 			// An unsigned wrap of the low half means a carry into the high half.
-			if (num1.Low < a.Low)
-				num1.high = ((long) (num + (long) 1));
-			return num1;
+			if (sum.Low < a.Low)
+				sum.high = sum.high + 1;
+			return sum;
 		}
 
 		public static quadint operator -(quadint a, quadint b)
 		{
-			long num;
-			quadint num1 = a;
-			num1.Low = num1.Low - b.Low;
-			long num2 = num1.high - b.high;
-			num1.high = num2;
-			num = num2;
+			quadint difference = a;
+			difference.Low = difference.Low - b.Low;
+			difference.high = difference.high - b.high;
 			// The low half growing means a borrow was taken from the high half.
-			if (num1.Low > a.Low)
-				num1.high = ((long) (((long) num) - 1));
-			return num1;
+			if (difference.Low > a.Low)
+				difference.high = difference.high - 1;
+			return difference;
 		}
 
 		public static quadint operator *(quadint a, quadint b)
@@ -187,84 +159,35 @@ namespace Benchmarks
 
 		public static bool operator ==(quadint lhs, quadint rhs)
 		{
-			int num;
-			if (lhs.high == rhs.high && lhs.Low == rhs.Low)
-				num = 1;
-			else
-				num = 0;
-			return num != 0;
+			return lhs.high == rhs.high && lhs.Low == rhs.Low;
 		}
 
 		public static bool operator !=(quadint lhs, quadint rhs)
 		{
-			return (bool) (!(((bool)(lhs == rhs)) != false));
+			return !(lhs == rhs);
 		}
 
 		public static bool operator <(quadint lhs, long rhs)
 		{
-			int num;
-			quadint num1;
-			quadint num2;
-			if (rhs >= 0L)
-			{
-				num = 0;
-			}
-			else
-			{
-				num = -1;
-			}
-
-			int num3 = num;
-			num2.high = num3;
-			num2.Low = (ulong) rhs;
-			num1 = num2;
-			return (bool) (lhs < num1);
+			return lhs < new quadint(rhs);
 		}
 
 		public static bool operator <(quadint lhs, quadint rhs)
 		{
-			long num;
-			int empty_result;
-
 			// The signed high halves are compared first, then the unsigned low halves.
-			if ((num = lhs.high) < rhs.high ||
-			    (num == rhs.high && lhs.Low < rhs.Low))
-			{
-				empty_result = 1;
-			}
-			else
-			{
-				empty_result = 0;
-			}
-
-			return empty_result != 0;
+			return lhs.high < rhs.high ||
+			    (lhs.high == rhs.high && lhs.Low < rhs.Low);
 		}
 
 		
 		public static bool operator >(quadint lhs, long rhs)
 		{
-			int num;
-			quadint num1;
-			quadint num2;
-			if (rhs >= 0L)
-			{
-				num = 0;
-			}
-			else
-			{
-				num = -1;
-			}
-
-			int num3 = num;
-			num2.high = num3;
-			num2.Low = (ulong) rhs;
-			num1 = num2;
-			return (bool) (num1 < lhs);
+			return new quadint(rhs) < lhs;
 		}
 
 		public static bool operator >(quadint lhs, quadint rhs)
 		{
-			return (bool) (rhs < lhs);
+			return rhs < lhs;
 		}
 	}
 }

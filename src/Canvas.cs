@@ -50,7 +50,7 @@ namespace Benchmarks
 		public double GetAverage()
 		{
 			int wid;
-			int x, y, offset;
+			int y, offset;
 			double mean;
 			int width, height, length;
 
@@ -78,7 +78,7 @@ namespace Benchmarks
 						byte[] bytesArr = Pixels;
 						do
 						{
-							mean = (double)((uint)bytesArr[offset + wid]) + mean;
+							mean = bytesArr[offset + wid] + mean;
 							wid = wid + 1;
 						} while (wid < length);
 					}

@@ -176,7 +176,7 @@ namespace Benchmarks
 		private void Proc_4()
 		{
 			int num;
-			if ((byte) (('A' == this.m_Ch_1_Glob) ? 1 : 0) == 0)
+			if ('A' != this.m_Ch_1_Glob)
 			{
 				if (this.m_Bool_Glob)
 				{
@@ -208,7 +208,7 @@ namespace Benchmarks
 			long num;
 			// Maps 3 to 3, 0x47 to 0xd3 or 3 depending on m_Int_Glob, 0x8b to 0x47 and 0x119 to
 			// 0x8b. Any other value maps to 0xd3.
-			if ((byte) ((Enum_Val_Par == 0x8bL) ? 1 : 0) != 0)
+			if (Enum_Val_Par == 0x8bL)
 			{
 				num = num2;
 			}
@@ -346,7 +346,7 @@ namespace Benchmarks
 		[return: MarshalAs (UnmanagedType.I1)]
 		private bool Func_3(long Enum_Par_Val)
 		{
-			return (byte) ((Enum_Par_Val == 0x8bL) ? 1 : 0) != 0;
+			return Enum_Par_Val == 0x8bL;
 		}
 	}
 }

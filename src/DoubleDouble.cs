@@ -44,7 +44,7 @@ namespace Benchmarks
 
 		public DoubleDouble(float hi)
 		{
-			this.Hi = (double)hi;
+			this.Hi = hi;
 			this.Lo = 0;
 		}
 

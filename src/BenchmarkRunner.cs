@@ -254,23 +254,23 @@ namespace Benchmarks
 					if (x < numRuns)
 					{
 						actualRunsOnAllThreads = 0;
-						int y2 = 0;
+						int worker = 0;
 						if (0 < this.ThreadCount)
 						{
 							do
 							{
 								if (0 != timestamp)
 								{
-									double quant = (double)timestamp / this.TimerFrequency / tasks[y2].Iterations;
+									double quant = (double)timestamp / this.TimerFrequency / tasks[worker].Iterations;
 									iterations = (int)(TargetSeconds / quant);
 									// At least one repeat is kept even when a single repeat
 									// already exceeds TargetSeconds.
-									tasks[y2].Iterations = (1 <= iterations) ? iterations : 1;
+									tasks[worker].Iterations = (1 <= iterations) ? iterations : 1;
 								}
-								actualRunsOnAllThreads += tasks[y2].Iterations;
-								y2++;
+								actualRunsOnAllThreads += tasks[worker].Iterations;
+								worker++;
 							}
-							while (y2 < this.ThreadCount);
+							while (worker < this.ThreadCount);
 						}
 					}
 

@@ -60,7 +60,7 @@ namespace Benchmarks
 
 			
 			// A zero-sized canvas divides 0 by 0 and returns NaN.
-			double szO = width * height;
+			double area = width * height;
 
 			mean = 0.0d;
 			length = height;
@@ -87,7 +87,7 @@ namespace Benchmarks
 				} while ((uint)y > 0u);
 			}
 
-			return mean / szO;
+			return mean / area;
 		}
 
 

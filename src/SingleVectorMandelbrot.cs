@@ -6,7 +6,7 @@ namespace Benchmarks
 {
 	class SingleVectorMandelbrot : KernelBase
 	{
-		protected static float EscapeRadius = 4.0f;
+		protected static float EscapeLimit = 4.0f;
 		
 		
 		protected ValueType Data;
@@ -33,7 +33,7 @@ namespace Benchmarks
 			Vector<float> rowStart, cRe, cIm, zRe, zIm, product, re2, im2, offsets;
 			SingleParams view = (SingleParams)this.Data;
 			float[] laneOffsets;
-			Vector<float> radius = new Vector<float>(EscapeRadius);
+			Vector<float> limit = new Vector<float>(EscapeLimit);
 			Vector<float> rowStep = new Vector<float>(view.ReStep);
 			cRe = new Vector<float>(view.Re);
 			
@@ -67,7 +67,7 @@ namespace Benchmarks
 						product = new Vector<float>(2.0f) * zRe * zIm;
 						re2 = zRe * zRe;
 						im2 = zIm * zIm;
-						inside = Vector.LessThanOrEqual(re2 + im2, radius);
+						inside = Vector.LessThanOrEqual(re2 + im2, limit);
 						zRe = re2 - im2 + cRe;
 						zIm = product + cIm;
 						iteration--;
